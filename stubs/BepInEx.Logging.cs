@@ -7,16 +7,16 @@ namespace BepInEx.Logging;
 
 public sealed class ManualLogSource
 {
+    private readonly string _sourceName;
+
     public ManualLogSource(string sourceName)
     {
-        SourceName = sourceName;
+        _sourceName = sourceName;
     }
-
-    public string SourceName { get; }
 
     public void LogWarning(object data) => Log("Warning", data);
 
     public void LogError(object data) => Log("Error", data);
 
-    private void Log(string level, object data) => Console.WriteLine($"[{level}: {SourceName}] {data}");
+    private void Log(string level, object data) => Console.WriteLine($"[{level}: {_sourceName}] {data}");
 }

@@ -109,7 +109,6 @@ public class ItemDrop : MonoBehaviour
 
         public enum ItemType
         {
-            None,
             Material,
             Consumable
         }
